@@ -15,6 +15,12 @@ public class HoldInfo {
     public float rotation;
 }
 
+public enum HoldType { JUG, SLOPER, CRIMP }
+
+public enum HoldMovability { NONE, STATIC, TWO_HOLDS }
+
+public enum HoldDirection { HORIZONTAL, VERTICAL }
+
 
 public class Hold : MonoBehaviour {
 

@@ -3,6 +3,14 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
+/// <summary>
+/// Told by LeaderBoardClient when a score has been sent and when a high score list has been read.
+/// </summary>
+public interface LeaderBoardCallBack {
+    void UpdateHighScoreEvent(string routeUUID, string climberName, string deviceid, float time, string privateKey, bool success);
+    void RetrieveGlobalHighScoreListEvent(string publicKey, List<PlayerScore> highScores);
+}
+
 public class LeaderBoardClient {
     LeaderBoardCallBack ca;
     private MonoBehaviour coroutineStarter;
