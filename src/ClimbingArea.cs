@@ -706,20 +706,19 @@ public class ClimbingArea : MonoBehaviour, LeaderBoardCallBack
                 velocityX = dis.x / Time.deltaTime;
                 velocityZ = dis.z / Time.deltaTime;
                 // Speeds are kept for the fall or water drift once the hold is let go. Vertical
-                // speed is only capped downward; a sideways cap of 4 always sets +4 even when the
-                // speed was negative.
+                // speed is only capped downward; sideways speed is capped at 4 either way.
                 if (velocity < -4)
                 {
                     velocity = -4;
                 }
                 if (Mathf.Abs(velocityX) > 4)
                 {
-                    velocityX = 4;
+                    velocityX = velocityX > 0 ? 4 : -4;
                 }
 
                 if (Mathf.Abs(velocityZ) > 4)
                 {
-                    velocityZ = 4;
+                    velocityZ = velocityZ > 0 ? 4 : -4;
                 }
                 transform.Translate(dis);
             }

@@ -21,7 +21,8 @@ public class LeaderBoardClient {
     }
 
 
-    string dreamloWebserviceURL = "http://dreamlo.com/lb/";
+    // The setting DREAMLO_URL points the client at another server; dreamlo itself is the default.
+    string dreamloWebserviceURL = Environment.GetEnvironmentVariable("DREAMLO_URL") ?? "http://dreamlo.com/lb/";
 
     //time is in "seconds" in this interface, but use" "centi" seconds!           
     public void UpdateHighScore(string routeUUID, string climberName, string deviceid, float time, string privateKey){

@@ -26,6 +26,7 @@ public class RouteButton : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
+     WasTouched(routeSelector.hand1, routeSelector.hand2);
      if (isTouched) {
             if (current != touchedColor) {
                 GetComponent<Renderer>().material.color = touchedColor;

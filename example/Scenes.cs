@@ -1,0 +1,175 @@
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+/// <summary>
+/// Builds each scene with the objects that its scripts' fields and look-ups need.
+/// </summary>
+public static class Scenes
+{
+    public static readonly List<string> names = new List<string> { "climb" };
+
+    public static void Register()
+    {
+        SceneManager.builders["climb"] = Climb;
+    }
+
+    static GameObject Make(string name, Transform parent, float x, float y, float z, float scale = 1)
+    {
+        GameObject go = new GameObject(name);
+        go.transform.SetParent(parent, false);
+        go.transform.localPosition = new Vector3(x, y, z);
+        go.transform.localScale = new Vector3(scale, scale, scale);
+        return go;
+    }
+
+    static Renderer Paint(GameObject go, string material, Color color)
+    {
+        Renderer r = go.AddComponent<MeshRenderer>();
+        r.material = new Material { name = material, color = color };
+        return r;
+    }
+
+    static Collider Box(GameObject go, bool trigger)
+    {
+        Collider c = go.AddComponent<Collider>();
+        c.isTrigger = trigger;
+        return c;
+    }
+
+    static Text Label(string name, Transform parent, float x = 0, float y = 0, float z = 0)
+    {
+        return Make(name, parent, x, y, z).AddComponent<Text>();
+    }
+
+    static GameObject Prefab(GameObject go)
+    {
+        PlayerLoop.MakePrefab(go);
+        return go;
+    }
+
+    static GameObject HoldPrefab(string name)
+    {
+        GameObject hold = Make(name, null, 0, 0, 0);
+        hold.AddComponent<Hold>();
+        GameObject mesh = Make("default", hold.transform, 0, 0, 0);
+        Paint(mesh, name, Color.white);
+        Make("rayObject", mesh.transform, 0, 0, 0.1f);
+        Make("Horz", hold.transform, 0.1f, 0, 0);
+        Make("TraverseSign", Make("Vert", hold.transform, 0, 0.1f, 0).transform, 0, 0, 0);
+        return Prefab(hold);
+    }
+
+    static Hand MakeHand(string name, bool primary, float x, string label, string tip)
+    {
+        GameObject go = Make(name, null, x, 1.2f, 0.3f);
+        Hand hand = go.AddComponent<Hand>();
+        hand.primary = primary;
+        hand.label = label;
+        hand.rayObject = Make("rayObject", go.transform, 0, 0, 0.1f);
+        hand.holdIndicator = Make("HoldIndicator" + name.Substring(4), null, 0, 0, 0);
+        Paint(Make("Sphere", hand.holdIndicator.transform, 0, 0, 0), "indicator", Color.white);
+        Make("CrimpHand", hand.holdIndicator.transform, 0, 0, 0);
+        Make("JugHand", hand.holdIndicator.transform, 0, 0, 0);
+        hand.grabSound = go.AddComponent<AudioSource>();
+        hand.slipSound = hand.grabSound;
+        hand.slippingSound = hand.grabSound;
+        go.AddComponent<HandStatus>().primary = primary;
+        go.AddComponent<Animator>();
+        GameObject fingerTip = Make(tip, go.transform, 0, 0, 0.04f, 0.02f);
+        fingerTip.tag = "FingerTip";
+        Box(fingerTip, false);
+        return hand;
+    }
+
+    static readonly string[] routes = {
+        "Getting Started", "Yellow and Red Holds", "Slippery Slopers", "Careful Crimps", "Dyno-mite", "Full Send", "Intro To Overhangs"
+    };
+
+    /// <summary>
+    /// The climbing wall: the area with its wall and route, the tracked head and hands, the
+    /// watch and texts, and the route menu with its six touch buttons.
+    /// </summary>
+    static void Climb()
+    {
+        GameObject head = Make("head", null, 0, 1.7f, 0.2f, 0.2f);
+        head.tag = "Head";
+        Box(head, false);
+        Hand hand1 = MakeHand("hand1", true, -0.3f, "left hand", "FingerTip1");
+        Hand hand2 = MakeHand("hand2", false, 0.3f, "right hand", "FingerTip2");
+
+        GameObject areaObject = Make("ClimbingArea", null, 0, 0, 0);
+        ClimbingArea area = areaObject.AddComponent<ClimbingArea>();
+        areaObject.AddComponent<AudioSource>();
+        Make("Env", areaObject.transform, 0, 0, 0);
+        GameObject wall = Make("Wall", areaObject.transform, 0, 6, 0.7f);
+        wall.transform.localScale = new Vector3(6, 12, 0.2f);
+        wall.AddComponent<Wall>().climbingArea = area;
+        Box(wall, true);
+        area.hand1 = hand1;
+        area.hand2 = hand2;
+        area.head = head;
+        area.holds = new Hold[0];
+        area.prefabJug = HoldPrefab("Jug");
+        area.prefabSloper = HoldPrefab("Sloper");
+        area.prefabCrimp = HoldPrefab("Crimp");
+        area.prefabInstruction = Make("Instruction", null, 0, 0, 0);
+        area.prefabInstruction.tag = "Instruction";
+        Label("InstructionText", area.prefabInstruction.transform);
+        Prefab(area.prefabInstruction);
+        area.prefabExtraWall = Make("ExtraWall", null, 0, 0, 0);
+        area.prefabExtraWall.tag = "ExtraWall";
+        GameObject extraWall = Make("ExtraWallPanel", area.prefabExtraWall.transform, 0, 0, 0);
+        extraWall.AddComponent<Wall>();
+        Box(extraWall, true);
+        Prefab(area.prefabExtraWall);
+        area.finish = Make("Finish", areaObject.transform, 0, 0, 0);
+        area.finishDone = Make("FinishDone", areaObject.transform, 0, 0, 0);
+        area.victory = Make("Victory", null, 0, 0, 0).AddComponent<AudioSource>();
+        area.highScoreText = Label("HighScores", null);
+        area.wristWatch = Label("WristWatch", hand1.transform);
+        area.climberNameText = Label("ClimberName", null);
+        area.completed = Make("Completed", null, 0, 1.5f, 0.4f);
+        Label("CompletedText", area.completed.transform);
+        area.headStickPad = Make("HeadStickPad", null, 0, 0, 0);
+
+        GameObject selectorObject = Make("RouteSelector", null, -1, 1.2f, 0.3f);
+        RouteSelector selector = selectorObject.AddComponent<RouteSelector>();
+        area.routeSelector = selector;
+        selector.climbingArea = area;
+        selector.hand1 = hand1.gameObject;
+        selector.hand2 = hand2.gameObject;
+        selector.changeSound = selectorObject.AddComponent<AudioSource>();
+        selector.routeName = Label("RouteName", selectorObject.transform);
+        selector.routeRating = Label("RouteRating", selectorObject.transform);
+        selector.routePoints = Label("RoutePoints", selectorObject.transform);
+        selector.routeDescription = Label("RouteDescription", selectorObject.transform);
+        selector.routeJsons = new TextAsset[routes.Length];
+        for (int i = 0; i < routes.Length; i++)
+        {
+            selector.routeJsons[i] = new TextAsset(File.ReadAllText("Assets/Resources/" + routes[i] + ".txt")) { name = routes[i] };
+        }
+        selector.buttonTexts = new Text[4];
+        for (int i = 0; i < 4; i++)
+        {
+            selector.buttonTexts[i] = TouchButton(selector, "RouteButton" + i, "Button" + i + "Text", i, 0.3f - 0.15f * i, 0);
+        }
+        selector.prevText = TouchButton(selector, "PrevButton", "PrevText", -1, -0.3f, -0.1f);
+        selector.nextText = TouchButton(selector, "NextButton", "NextText", -2, -0.3f, 0.1f);
+    }
+
+    static Text TouchButton(RouteSelector selector, string name, string textName, int index, float y, float x)
+    {
+        GameObject go = Make(name, selector.transform, x, y, 0, 0.1f);
+        Paint(go, name, Color.white);
+        Box(go, true);
+        go.AddComponent<Button>();
+        RouteButton button = go.AddComponent<RouteButton>();
+        button.index = index;
+        button.routeSelector = selector;
+        button.text = Label(textName, go.transform);
+        return button.text;
+    }
+}
