@@ -50,10 +50,10 @@ public static class Scenes
         return go;
     }
 
-    static GameObject HoldPrefab(string name)
+    static GameObject HoldPrefab(string name, HoldType type)
     {
         GameObject hold = Make(name, null, 0, 0, 0);
-        hold.AddComponent<Hold>();
+        hold.AddComponent<Hold>().holdType = type;
         GameObject mesh = Make("default", hold.transform, 0, 0, 0);
         Paint(mesh, name, Color.white);
         Make("rayObject", mesh.transform, 0, 0, 0.1f);
@@ -112,9 +112,9 @@ public static class Scenes
         area.hand2 = hand2;
         area.head = head;
         area.holds = new Hold[0];
-        area.prefabJug = HoldPrefab("Jug");
-        area.prefabSloper = HoldPrefab("Sloper");
-        area.prefabCrimp = HoldPrefab("Crimp");
+        area.prefabJug = HoldPrefab("Jug", HoldType.JUG);
+        area.prefabSloper = HoldPrefab("Sloper", HoldType.SLOPER);
+        area.prefabCrimp = HoldPrefab("Crimp", HoldType.CRIMP);
         area.prefabInstruction = Make("Instruction", null, 0, 0, 0);
         area.prefabInstruction.tag = "Instruction";
         Label("InstructionText", area.prefabInstruction.transform);

@@ -182,7 +182,7 @@ namespace UnityEngine
             get
             {
                 double m12 = 2 * (y * z - w * x);
-                double ax = Math.Asin(Math.Clamp(-m12, -1, 1));
+                double ax = Math.Atan2(-m12, Math.Sqrt(Math.Pow(2 * (x * y + w * z), 2) + Math.Pow(1 - 2 * (x * x + z * z), 2)));
                 double ay;
                 double az;
                 if (Math.Abs(m12) < 0.99999)
@@ -202,7 +202,7 @@ namespace UnityEngine
         static float Degrees(double radians)
         {
             double d = Math.Round(radians * 180 / Math.PI, 4) % 360;
-            return (float)(d < 0 ? d + 360 : d);
+            return (float)(d < 0 ? d + 360 : d + 0.0);
         }
 
         public static Quaternion operator *(Quaternion a, Quaternion b)
