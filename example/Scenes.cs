@@ -9,11 +9,12 @@ using UnityEngine.UI;
 /// </summary>
 public static class Scenes
 {
-    public static readonly List<string> names = new List<string> { "climb" };
+    public static readonly List<string> names = new List<string> { "climb", "traps" };
 
     public static void Register()
     {
         SceneManager.builders["climb"] = Climb;
+        SceneManager.builders["traps"] = Traps;
     }
 
     static GameObject Make(string name, Transform parent, float x, float y, float z, float scale = 1)
@@ -171,5 +172,62 @@ public static class Scenes
         button.routeSelector = selector;
         button.text = Label(textName, go.transform);
         return button.text;
+    }
+
+    static Material Mat(string name, float r, float g, float b)
+    {
+        return new Material { name = name, color = new Color(r, g, b, 1) };
+    }
+
+    static GameObject Shape(string name, Transform parent, float x, float y, float z, Material material)
+    {
+        GameObject go = Make(name, parent, x, y, z);
+        go.AddComponent<MeshRenderer>().material = material;
+        return go;
+    }
+
+    /// <summary>
+    /// The trap room: six coloured buttons around the head, four walls and a floor, the four
+    /// traps and the menu.
+    /// </summary>
+    static void Traps()
+    {
+        GameObject room = Make("Room", null, 0, 0, 0);
+        Sequencer seq = room.AddComponent<Sequencer>();
+        seq.head = Make("head", null, 0, 1.6f, 0);
+        seq.hand1 = Make("hand1", null, 0, 1.2f, 0);
+        seq.hand2 = Make("hand2", null, 0, 1.2f, 0);
+        seq.buttonShapes = new[] {
+            Shape("Front", room.transform, 0, 1.2f, 0.6f, Mat("red", 1, 0, 0)),
+            Shape("Back", room.transform, 0, 1.2f, -0.6f, Mat("orange", 1, 0.5f, 0)),
+            Shape("Left", room.transform, -0.6f, 1.2f, 0, Mat("yellow", 1, 1, 0)),
+            Shape("Right", room.transform, 0.6f, 1.2f, 0, Mat("blue", 0, 0, 1)),
+            Shape("Up", room.transform, 0, 2.3f, 0, Mat("green", 0, 1, 0)),
+            Shape("Down", room.transform, 0, 0.3f, 0, Mat("purple", 0.5f, 0, 0.5f))
+        };
+        seq.nextIndicator = Shape("NextIndicator", room.transform, 0, 2, 1, Mat("indicator", 1, 1, 1));
+        seq.goodTouch = Make("GoodTouch", room.transform, 0, 0, 0);
+        seq.walls = new GameObject[4];
+        for (int i = 0; i < 4; i++)
+        {
+            seq.walls[i] = Shape("Wall" + i, room.transform, 0, 0, 0, null);
+        }
+        seq.floor = Shape("Floor", room.transform, 0, 0, 0, null);
+        seq.death = Mat("death", 1, 0, 0);
+        seq.win = Mat("win", 0, 1, 0);
+        seq.wallMat = Mat("wall", 0.5f, 0.5f, 0.5f);
+        seq.codeText = Label("Code", room.transform);
+        seq.status = Label("Status", room.transform);
+        seq.traps = new Trap[] {
+            Make("Crusher", room.transform, 0, 4.5f, 0).AddComponent<CrusherTrap>(),
+            Make("Water", room.transform, 0, -0.01f, 0).AddComponent<WaterTrap>(),
+            Make("GoingUp", room.transform, 0, 0, 0).AddComponent<GoingUpTrap>(),
+            Make("Bomb", room.transform, 1, 4.5f, 1).AddComponent<BombTrap>()
+        };
+        seq.mainMenu = Make("MainMenu", room.transform, 0, 1.5f, 1);
+        seq.levelDropDown = Make("LevelDropdown", seq.mainMenu.transform, 0, 0, 0).AddComponent<Dropdown>();
+        seq.nextLevelButton = Make("NextLevelButton", seq.mainMenu.transform, 0, -0.2f, 0);
+        seq.soloPlay = Make("SoloPlay", seq.mainMenu.transform, 0, 0.2f, 0).AddComponent<Toggle>();
+        seq.soloPlay.isOn = true;
     }
 }

@@ -47,7 +47,7 @@ public class BombTrap : Trap
         headPosition = new Vector3(0,0,0);
     }
 
-    public Sequence GetSequence(int difficulty)
+    public override Sequence GetSequence(int difficulty)
     {
         // Difficulties 0 and 1 move at 0.3 and higher ones at 0.5. The difficulty must be 0 to 2
         // to index the sequences.

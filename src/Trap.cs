@@ -26,7 +26,7 @@ public abstract class Trap : MonoBehaviour {
 
     public abstract Sequence[] GetAllSequences();
 
-    public Sequence GetSequence(int difficulty) {
+    public virtual Sequence GetSequence(int difficulty) {
         return GetAllSequences()[difficulty];
     }
 }
