@@ -9,12 +9,16 @@ using UnityEngine.UI;
 /// </summary>
 public static class Scenes
 {
-    public static readonly List<string> names = new List<string> { "climb", "traps" };
+    public static readonly List<string> names = new List<string> { "climb", "traps", "portal", "pacer", "walk", "sample" };
 
     public static void Register()
     {
         SceneManager.builders["climb"] = Climb;
         SceneManager.builders["traps"] = Traps;
+        SceneManager.builders["portal"] = Portal;
+        SceneManager.builders["pacer"] = PacerRoom;
+        SceneManager.builders["walk"] = Walk;
+        SceneManager.builders["sample"] = Sample;
     }
 
     static GameObject Make(string name, Transform parent, float x, float y, float z, float scale = 1)
@@ -229,5 +233,99 @@ public static class Scenes
         seq.nextLevelButton = Make("NextLevelButton", seq.mainMenu.transform, 0, -0.2f, 0);
         seq.soloPlay = Make("SoloPlay", seq.mainMenu.transform, 0, 0.2f, 0).AddComponent<Toggle>();
         seq.soloPlay.isOn = true;
+    }
+
+    /// <summary>
+    /// The portal room: a floor, four walls and four buttons around the hands.
+    /// </summary>
+    static void Portal()
+    {
+        GameObject room = Make("Portal", null, 0, 0, 0);
+        PortalController portal = room.AddComponent<PortalController>();
+        portal.hand1 = Make("hand1", null, 0, 1.2f, 0);
+        portal.hand2 = Make("hand2", null, 0, 1.2f, 0);
+        portal.floor = Shape("Floor", room.transform, 0, 0, 0, null);
+        portal.walls = new GameObject[4];
+        for (int i = 0; i < 4; i++)
+        {
+            portal.walls[i] = Shape("Wall" + i, room.transform, 0, 0, 0, null);
+        }
+        portal.buttons = new[] {
+            Shape("Button0", room.transform, 0, 1.2f, 0.8f, null),
+            Shape("Button1", room.transform, 0.8f, 1.2f, 0, null),
+            Shape("Button2", room.transform, 0, 1.2f, -0.8f, null),
+            Shape("Button3", room.transform, -0.8f, 1.2f, 0, null)
+        };
+        portal.roomColors = new Material[9];
+        for (int i = 0; i < 9; i++)
+        {
+            portal.roomColors[i] = Mat("room" + i, i / 8f, 1 - i / 8f, 0.5f);
+        }
+        portal.death = Mat("death", 1, 0, 0);
+        portal.win = Mat("win", 0, 1, 0);
+        portal.wallMat = Mat("wall", 0.5f, 0.5f, 0.5f);
+    }
+
+    /// <summary>
+    /// The pacer: the player's rig with the Pacer, the tracked head and two boxes on the floor.
+    /// </summary>
+    static void PacerRoom()
+    {
+        GameObject rig = Make("Player", null, 0, 0, 0);
+        Pacer pacer = rig.AddComponent<Pacer>();
+        pacer.player = rig;
+        pacer.head = Make("head", null, 0, 1.6f, 0);
+        pacer.box1 = Make("box1", null, 0, 0, 1.2f);
+        pacer.box2 = Make("box2", null, 0, 0, -1.2f);
+    }
+
+    /// <summary>
+    /// Walking with the hands: two hands, two poles and the player's character controller.
+    /// </summary>
+    static void Walk()
+    {
+        GameObject player = Make("Player", null, 0, 0, 0);
+        GameObject walker = Make("Walker", null, 0, 0, 0);
+        WalkingHands walking = walker.AddComponent<WalkingHands>();
+        walking.controller = player.AddComponent<CharacterController>();
+        player.AddComponent<WalkingPlayerController>();
+        walking.hand1 = Make("hand1", null, -0.3f, 1.2f, 0.2f);
+        walking.hand2 = Make("hand2", null, 0.3f, 1.2f, 0.2f);
+        walking.pole1 = Make("pole1", null, 0, 0, 0);
+        walking.pole2 = Make("pole2", null, 0, 0, 0);
+    }
+
+    /// <summary>
+    /// The Unity sample utilities: a camera switch, a reset button, a menu loader, a target placed
+    /// with the mouse on a floor seen by the main camera, and a trigger box.
+    /// </summary>
+    static void Sample()
+    {
+        CameraSwitch cameras = Make("CameraSwitch", null, 0, 0, 0).AddComponent<CameraSwitch>();
+        cameras.objects = new GameObject[3];
+        for (int i = 0; i < 3; i++)
+        {
+            cameras.objects[i] = Make("Camera" + (i + 1), null, 0, 2, -2);
+            cameras.objects[i].AddComponent<Camera>();
+            cameras.objects[i].SetActive(i == 0);
+        }
+        cameras.text = Label("CameraName", null);
+        Make("ResetButton", null, 0, 0, 0).AddComponent<LevelReset>();
+        GameObject menu = Make("Menu", null, 0, 1.5f, 1);
+        Label("MenuTitle", menu.transform).text = "Menu";
+        Make("MenuLoader", null, 0, 0, 0).AddComponent<MenuSceneLoader>().menuUI = Prefab(menu);
+        GameObject main = Make("MainCamera", null, 0, 5, -5);
+        main.tag = "MainCamera";
+        main.transform.eulerAngles = new Vector3(45, 0, 0);
+        main.AddComponent<Camera>();
+        GameObject floor = Make("Floor", null, 0, -0.5f, 0);
+        floor.transform.localScale = new Vector3(20, 1, 20);
+        Box(floor, false);
+        GameObject target = Make("Target", null, -3, 1.5f, 0, 0.5f);
+        target.AddComponent<UnityStandardAssets.SceneUtils.PlaceTargetWithMouse>();
+        Box(target, false);
+        GameObject box = Make("TriggerBox", null, 0, 1.5f, 0);
+        Box(box, true);
+        box.AddComponent<TriggerTest>().name = "TriggerBox";
     }
 }

@@ -58,7 +58,8 @@ namespace UnityEngine.SceneManagement
         /// The host's builder of each scene, by name.
         /// </summary>
         public static Dictionary<string, Action> builders = new Dictionary<string, Action>();
-        static string first;
+        // Scenes load one at a time, so the first loaded scene is the current one.
+        static string loaded;
 
         /// <summary>
         /// Tears the scene down and builds it again with the host's builder.
@@ -66,14 +67,14 @@ namespace UnityEngine.SceneManagement
         public static void LoadScene(string sceneName)
         {
             PlayerLoop.Clear();
-            first = first ?? sceneName;
+            loaded = sceneName;
             builders[sceneName]();
             PlayerLoop.Begin();
         }
 
         public static Scene GetSceneAt(int index)
         {
-            return new Scene { name = first };
+            return new Scene { name = loaded };
         }
     }
 }
