@@ -43,11 +43,11 @@ public class LeaderboardTests : System.IDisposable, LeaderBoardCallBack
         Get("getting-started-private/add/" + id + "/" + s.fakeScore + "/" + s.roundedTime + "/" + s.cleanName + "___" + (checkSum ?? s.checkSum));
     }
 
-    public void UpdateHighScoreEvent(string routeUUID, string climberName, string deviceid, float time, string privateKey, bool success)
+    void LeaderBoardCallBack.UpdateHighScoreEvent(string routeUUID, string climberName, string deviceid, float time, string privateKey, bool success)
     {
     }
 
-    public void RetrieveGlobalHighScoreListEvent(string publicKey, List<PlayerScore> highScores)
+    void LeaderBoardCallBack.RetrieveGlobalHighScoreListEvent(string publicKey, List<PlayerScore> highScores)
     {
         list = highScores;
     }

@@ -100,7 +100,7 @@ namespace UnityEngine
             float best = float.MaxValue;
             float[] o = { ray.origin.x, ray.origin.y, ray.origin.z };
             float[] d = { ray.direction.x, ray.direction.y, ray.direction.z };
-            foreach (Collider c in UnityEngine.Object.FindObjectsOfType<Collider>())
+            foreach (Collider c in PlayerLoop.Live().OfType<Collider>())
             {
                 Vector3 p = c.transform.position;
                 Vector3 s = c.Size() / 2;
@@ -145,7 +145,7 @@ namespace UnityEngine
     /// <summary>
     /// A plain pinhole camera looking along its forward axis.
     /// </summary>
-    public class Camera : Behaviour
+    public class Camera : Component
     {
         public float fieldOfView = 60;
         public int pixelWidth = 800;
@@ -153,7 +153,7 @@ namespace UnityEngine
 
         public static Camera main
         {
-            get { return UnityEngine.Object.FindObjectsOfType<Camera>().FirstOrDefault(c => c.tag == "MainCamera"); }
+            get { return PlayerLoop.Live().OfType<Camera>().FirstOrDefault(c => c.tag == "MainCamera"); }
         }
 
         public Ray ScreenPointToRay(Vector3 pos)

@@ -97,7 +97,7 @@ namespace UnityEngine
         // components keep all their state.
         static void CopyFields(Component from, Component to, Dictionary<Object, Object> copies)
         {
-            for (Type t = from.GetType(); t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
+            for (Type t = from.GetType(); t != typeof(MonoBehaviour) && t != typeof(Component); t = t.BaseType)
             {
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
@@ -125,14 +125,6 @@ namespace UnityEngine
                 return result;
             }
             return value;
-        }
-
-        /// <summary>
-        /// The active scene's components of that type.
-        /// </summary>
-        public static T[] FindObjectsOfType<T>() where T : Object
-        {
-            return PlayerLoop.Live().OfType<T>().ToArray();
         }
 
         public static void Destroy(Object obj)
@@ -243,11 +235,6 @@ namespace UnityEngine
             return default(T);
         }
 
-        public static GameObject Find(string name)
-        {
-            return PlayerLoop.SceneObjects().FirstOrDefault(go => go.activeInHierarchy && go.name == name);
-        }
-
         public static GameObject[] FindGameObjectsWithTag(string tag)
         {
             return PlayerLoop.SceneObjects().Where(go => go.activeInHierarchy && go.tag == tag).ToArray();
@@ -308,24 +295,9 @@ namespace UnityEngine
         {
             return gameObject.GetComponentsInChildren<T>();
         }
-
-        public T GetComponentInParent<T>()
-        {
-            return gameObject.GetComponentInParent<T>();
-        }
-
-        public void SendMessage(string methodName, object value = null)
-        {
-            gameObject.SendMessage(methodName, value);
-        }
     }
 
-    public class Behaviour : Component
-    {
-        public bool enabled = true;
-    }
-
-    public class MonoBehaviour : Behaviour
+    public class MonoBehaviour : Component
     {
         public Coroutine StartCoroutine(IEnumerator routine)
         {

@@ -43,8 +43,7 @@ namespace UnityEngine
 
         internal static List<Component> Live()
         {
-            return all.Where(c => !c.destroyed && c.gameObject.activeInHierarchy && InScene(c.gameObject)
-                && (!(c is Behaviour b) || b.enabled)).ToList();
+            return all.Where(c => !c.destroyed && c.gameObject.activeInHierarchy && InScene(c.gameObject)).ToList();
         }
 
         /// <summary>
