@@ -245,12 +245,7 @@ namespace UnityEngine
         /// </summary>
         public void SendMessage(string methodName, object value = null)
         {
-            bool received = false;
-            foreach (Component c in components.ToList())
-            {
-                received |= PlayerLoop.Call(c, methodName, value);
-            }
-            if (!received)
+            if (!PlayerLoop.Call(this, methodName, value))
             {
                 Debug.Log("SendMessage " + methodName + " has no receiver!");
             }

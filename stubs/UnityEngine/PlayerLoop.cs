@@ -13,8 +13,7 @@ namespace UnityEngine
         internal static List<GameObject> roots = new List<GameObject>();
         internal static List<Component> all = new List<Component>();
         internal static List<Object> destroyQueue = new List<Object>();
-        static List<IEnumerator> routines = new List<IEnumerator>();
-        static List<MonoBehaviour> routineOwners = new List<MonoBehaviour>();
+        static List<(MonoBehaviour owner, IEnumerator routine)> routines = new List<(MonoBehaviour, IEnumerator)>();
         static HashSet<(Collider, Collider)> contacts = new HashSet<(Collider, Collider)>();
         static bool begun;
 
@@ -76,9 +75,9 @@ namespace UnityEngine
 
         internal static void Wake(GameObject go)
         {
-            if (begun)
+            if (begun && go.activeInHierarchy && InScene(go))
             {
-                WakeAll(Live().Where(c => c.transform.root == go.transform.root).ToList());
+                WakeAll(go.GetComponentsInChildren<Component>().ToList());
             }
         }
 
@@ -106,10 +105,9 @@ namespace UnityEngine
             }
             for (int i = 0; i < routines.Count; i++)
             {
-                if (routineOwners[i] == null || !Step(routines[i]))
+                if (routines[i].owner == null || !Step(routines[i].routine))
                 {
                     routines.RemoveAt(i);
-                    routineOwners.RemoveAt(i);
                     i--;
                 }
             }
@@ -159,12 +157,17 @@ namespace UnityEngine
             contacts = now;
         }
 
-        static void Call(GameObject go, string method, object value)
+        /// <summary>
+        /// Calls the method on each of the object's scripts; false when none has it.
+        /// </summary>
+        internal static bool Call(GameObject go, string method, object value)
         {
+            bool received = false;
             foreach (Component c in go.components.ToList())
             {
-                Call(c, method, value);
+                received |= Call(c, method, value);
             }
+            return received;
         }
 
         /// <summary>
@@ -207,8 +210,7 @@ namespace UnityEngine
         {
             if (Step(routine))
             {
-                routines.Add(routine);
-                routineOwners.Add(owner);
+                routines.Add((owner, routine));
             }
             return new Coroutine();
         }
@@ -262,7 +264,6 @@ namespace UnityEngine
             all.Clear();
             destroyQueue.Clear();
             routines.Clear();
-            routineOwners.Clear();
             contacts.Clear();
             begun = false;
             Input.keyDown = null;
