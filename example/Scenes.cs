@@ -30,11 +30,10 @@ public static class Scenes
         return go;
     }
 
-    static Renderer Paint(GameObject go, string material, Color color)
+    static GameObject Paint(GameObject go, Material material)
     {
-        Renderer r = go.AddComponent<MeshRenderer>();
-        r.material = new Material { name = material, color = color };
-        return r;
+        go.AddComponent<MeshRenderer>().material = material;
+        return go;
     }
 
     static Collider Box(GameObject go, bool trigger)
@@ -44,9 +43,9 @@ public static class Scenes
         return c;
     }
 
-    static Text Label(string name, Transform parent, float x = 0, float y = 0, float z = 0)
+    static Text Label(string name, Transform parent)
     {
-        return Make(name, parent, x, y, z).AddComponent<Text>();
+        return Make(name, parent, 0, 0, 0).AddComponent<Text>();
     }
 
     static GameObject Prefab(GameObject go)
@@ -60,7 +59,7 @@ public static class Scenes
         GameObject hold = Make(name, null, 0, 0, 0);
         hold.AddComponent<Hold>().holdType = type;
         GameObject mesh = Make("default", hold.transform, 0, 0, 0);
-        Paint(mesh, name, Color.white);
+        Paint(mesh, Mat(name, 1, 1, 1));
         Make("rayObject", mesh.transform, 0, 0, 0.1f);
         Make("Horz", hold.transform, 0.1f, 0, 0);
         Make("TraverseSign", Make("Vert", hold.transform, 0, 0.1f, 0).transform, 0, 0, 0);
@@ -75,7 +74,7 @@ public static class Scenes
         hand.label = label;
         hand.rayObject = Make("rayObject", go.transform, 0, 0, 0.1f);
         hand.holdIndicator = Make("HoldIndicator" + name.Substring(4), null, 0, 0, 0);
-        Paint(Make("Sphere", hand.holdIndicator.transform, 0, 0, 0), "indicator", Color.white);
+        Paint(Make("Sphere", hand.holdIndicator.transform, 0, 0, 0), Mat("indicator", 1, 1, 1));
         Make("CrimpHand", hand.holdIndicator.transform, 0, 0, 0);
         Make("JugHand", hand.holdIndicator.transform, 0, 0, 0);
         hand.grabSound = go.AddComponent<AudioSource>();
@@ -168,7 +167,7 @@ public static class Scenes
     static Text TouchButton(RouteSelector selector, string name, string textName, int index, float y, float x)
     {
         GameObject go = Make(name, selector.transform, x, y, 0, 0.1f);
-        Paint(go, name, Color.white);
+        Paint(go, Mat(name, 1, 1, 1));
         Box(go, true);
         go.AddComponent<Button>();
         RouteButton button = go.AddComponent<RouteButton>();
@@ -185,9 +184,7 @@ public static class Scenes
 
     static GameObject Shape(string name, Transform parent, float x, float y, float z, Material material)
     {
-        GameObject go = Make(name, parent, x, y, z);
-        go.AddComponent<MeshRenderer>().material = material;
-        return go;
+        return Paint(Make(name, parent, x, y, z), material);
     }
 
     /// <summary>
