@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.IO;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -153,7 +152,7 @@ public static class Scenes
         selector.routeJsons = new TextAsset[routes.Length];
         for (int i = 0; i < routes.Length; i++)
         {
-            selector.routeJsons[i] = new TextAsset(File.ReadAllText("Assets/Resources/" + routes[i] + ".txt")) { name = routes[i] };
+            selector.routeJsons[i] = Resources.Load<TextAsset>(routes[i]);
         }
         selector.buttonTexts = new Text[4];
         for (int i = 0; i < 4; i++)
