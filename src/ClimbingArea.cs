@@ -376,18 +376,17 @@ public class ClimbingArea : MonoBehaviour, LeaderBoardCallBack
         int count = 0;
         foreach (Instruction instr in route.instructions)
         {
-            // The position is set again as local by SetParent with worldPositionStays false, so
-            // stored coordinates are relative to this area.
+            // The position stays in the world when parented, as it was saved and as holds load.
             GameObject thingy = Instantiate(prefabInstruction, new Vector3(instr.x, instr.y, instr.z), Quaternion.identity);
             thingy.GetComponentsInChildren<Text>()[0].text = instr.text;
-            thingy.transform.SetParent(gameObject.transform, false);
+            thingy.transform.SetParent(gameObject.transform, true);
             count++;
         }
 
         foreach (ExtraWall ewall in route.extraWalls)
         {
             GameObject thingy = Instantiate(prefabExtraWall, new Vector3(ewall.x, ewall.y, ewall.z), Quaternion.identity);
-            thingy.transform.SetParent(gameObject.transform, false);
+            thingy.transform.SetParent(gameObject.transform, true);
             thingy.transform.localScale = new Vector3(ewall.sx, ewall.sy, ewall.sz);
             thingy.transform.eulerAngles = new Vector3(ewall.rx, ewall.ry, ewall.rz);
             thingy.GetComponentsInChildren<Wall>()[0].climbingArea = this;

@@ -58,7 +58,7 @@ public class CrusherTrap : Trap
             // Use both wall holds or FRONT X 2 holds
             new Sequence("CT02", 0, new[] { UP, DOWN, FRONT, LEFT, BACK, RIGHT, UP, DOWN, BACK, FRONT, LEFT, BACK, RIGHT}),
             // Use both wall holds OR the back and front
-            new Sequence("CT02", 0, new[] { UP, DOWN, FRONT, LEFT, BACK, RIGHT, UP, DOWN, BACK, FRONT, LEFT, BACK, RIGHT, DOWN, FRONT, BACK})
+            new Sequence("CT03", 0, new[] { UP, DOWN, FRONT, LEFT, BACK, RIGHT, UP, DOWN, BACK, FRONT, LEFT, BACK, RIGHT, DOWN, FRONT, BACK})
         };
     }
 }

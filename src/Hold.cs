@@ -146,7 +146,7 @@ public class Hold : MonoBehaviour {
         if (rot_diff > 180.0f) {
             rot_diff = 360.0f - rot_diff;
         }
-        float rot_strength = rot_diff / rotationToleranceAfter;
+        float rot_strength = (rotationToleranceAfter - rot_diff) / rotationToleranceAfter;
 
         float minDelta = pos_x_strength;
         if (pos_y_strength < minDelta) {
@@ -218,7 +218,9 @@ public class Hold : MonoBehaviour {
         
         // Check hand rotation angle to see if grip is good enough
         if (Vector3.Angle(forceDirection, hand.palmDirection) > rotationTolerance) {
-            hand.reason = "Your " + hand.label + " rotated too much!";
+            if (isGrabbing) {
+                hand.reason = "Your " + hand.label + " rotated too much!";
+            }
             return false;
         }
 

@@ -39,7 +39,7 @@ public class LeaderBoardClient {
         string path = "/add/" + score.id + "/"
                          + score.fakeScore + "/"
                          + score.roundedTime + "/"
-                         + score.cleanName + "___"
+                         + Uri.EscapeDataString(score.cleanName) + "___"
                          + score.checkSum;
         string url = dreamloWebserviceURL + privateKey + path;
         Debug.Log(dreamloWebserviceURL + "***" + path);
@@ -85,9 +85,20 @@ public class LeaderBoardClient {
             jsonString = jsonString.Replace("\"}}}}", "\"}]}}}");
         }
        
-        DreamLoResults dreamLoJson = JsonUtility.FromJson<DreamLoResults>(jsonString);
+        DreamLoResults dreamLoJson = null;
+        try{
+            dreamLoJson = JsonUtility.FromJson<DreamLoResults>(jsonString);
+        }
+        catch(Exception ex){
+            Debug.Log(ex);
+        }
 
         List<PlayerScore> entryList = new List<PlayerScore>();
+        // A failed request, an empty board or a reply that is not a board gives an empty list.
+        if (dreamLoJson == null || dreamLoJson.dreamlo == null || dreamLoJson.dreamlo.leaderboard == null || dreamLoJson.dreamlo.leaderboard.entry == null){
+            ca.RetrieveGlobalHighScoreListEvent(publicKey, entryList);
+            yield break;
+        }
         foreach (DreamLoResult e in dreamLoJson.dreamlo.leaderboard.entry){
             Debug.Log("Name: " + e.name + " Text: " + e.text + " Seconds: " + e.seconds + " Date: " + e.date + " Score: " + e.score);
             string temp = e.text;

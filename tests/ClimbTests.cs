@@ -74,6 +74,15 @@ run 1";
     }
 
     [Fact]
+    public void APullToTheLeftDriftsOnToTheLeftUnderWater()
+    {
+        Play p = new Play("climb");
+        p.Do("run 1\nmove hand1 0.3 1.3 0.5\ntrigger left 1\nrun 2\nmove hand1 0.3 0.8 0.5\nrun 1");
+        p.Do("move hand2 0.8 0.8 0.5\ntrigger right 1\nrun 2\ntrigger left 0\nrun 1\nmove hand2 0.5 0.8 0.5\ntrigger right 0\nrun 3");
+        Assert.True(Play.At("ClimbingArea").x < -0.5f);
+    }
+
+    [Fact]
     public void AHeadOffTheWallOnASloperTellsWhyYouFell()
     {
         Play p = new Play("climb");
@@ -168,6 +177,16 @@ run 1";
     }
 
     [Fact]
+    public void ARouteSavedAwayFromTheOriginLoadsItsInstructionInPlace()
+    {
+        Play p = new Play("climb");
+        p.Do("run 1\npress one\nrun 1\nmove head 0.2 1.7 0.2\nrun 10\nrelease one\nrun 1");
+        Vector3 before = Play.At("ClimbingArea/Instruction");
+        p.Do("send ClimbingArea SaveRoute\nsend ClimbingArea LoadRoute Getting Started\nrun 1");
+        Assert.Equal(before.ToString(), Play.At("ClimbingArea/Instruction").ToString());
+    }
+
+    [Fact]
     public void SetScoresShowsThePointsOfTheLoadedRoute()
     {
         new Play("climb").Do("run 1");
@@ -194,6 +213,13 @@ run 1";
         p.Do("move hand2 0.3 1.3 0.5\nrun 2");
         Assert.Null(Play.Get<Hand>("hand2").hold);
         p.Do("trigger right 0\nrun 1\nturn hand2 0 90 0\ntrigger right 1\nrun 2");
+        Assert.Null(Play.Get<Hand>("hand2").hold);
+        Assert.Null(Play.Get<Hand>("hand2").reason);
+        p.Do("trigger right 0\nrun 1\nturn hand2 0 0 0\ntrigger right 1\nrun 2");
+        Assert.NotNull(Play.Get<Hand>("hand2").hold);
+        Hold jug = Play.Get<Hand>("hand2").hold;
+        Assert.Equal(1, jug.GripStrength(Play.Get<Hand>("hand2")), 3);
+        p.Do("turn hand2 0 90 0\nrun 1");
         Assert.Null(Play.Get<Hand>("hand2").hold);
         Assert.Equal("Your right hand rotated too much!", Play.Get<Hand>("hand2").reason);
         p.Do("trigger right 0\nrun 1\nturn hand2 0 0 0\ntrigger right 1\nrun 2");

@@ -55,6 +55,7 @@ public class LeaderboardTests : System.IDisposable, LeaderBoardCallBack
     [Fact]
     public void ARouteLoadShowsTheListOrNoHighScores()
     {
+        Assert.Contains("HighScores: No High Scores yet\n", new Play("climb").Do("run 2"));
         Assert.Contains("HighScores: No High Scores yet\n", new Play("climb", url).Do("run 2"));
         Add("cid1", "Big Ed Rock", 12.34f);
         Add("cid2", "Sly Sam Crag", 9.5f);

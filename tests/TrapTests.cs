@@ -61,6 +61,8 @@ public class TrapTests
         Level(6);
         Assert.Equal("GU02", Play.Get<Text>("Code").text);
         Assert.False(Host.Find("Crusher").activeSelf);
+        Level(8);
+        Assert.Equal("CT03", Play.Get<Text>("Code").text);
         Level(40);
         Assert.Equal("BT03", Play.Get<Text>("Code").text);
     }
