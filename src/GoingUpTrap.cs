@@ -35,8 +35,8 @@ public class GoingUpTrap : Trap
     public override bool Died()
     {
         // Needs at least six buttons, and UpdateState must have run first or buttons is null;
-        // death is button index 5 above 2.5.
-        return buttons[5].transform.position.y > 2.5;
+        // death is the down button above 2.5.
+        return buttons[DOWN].transform.position.y > 2.5;
     }
 
     public override Sequence[] GetAllSequences()

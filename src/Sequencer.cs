@@ -242,10 +242,10 @@ public class Sequencer : MonoBehaviour
             i++;
         }
 
-        // Button 4 is placed 0.7 above the head. startY is updated too, so Reposition in
+        // The up button is placed 0.7 above the head. startY is updated too, so Reposition in
         // ResetLevel keeps it at that height.
-        buttonShapes[4].transform.position = new Vector3(0f, head.transform.position.y + 0.7f, 0f);
-        buttons[4].startY = buttonShapes[4].transform.position.y;
+        buttonShapes[Trap.UP].transform.position = new Vector3(0f, head.transform.position.y + 0.7f, 0f);
+        buttons[Trap.UP].startY = buttonShapes[Trap.UP].transform.position.y;
 
         this.ResetLevel();
         SetWalls(wallMat);
