@@ -74,8 +74,6 @@ public class BombTrap : Trap
         Sequence s1 = new Sequence("BT02", 0, new int[] { Trap.FRONT, Trap.LEFT, Trap.FRONT, Trap.LEFT, Trap.FRONT, Trap.LEFT, Trap.UP, Trap.DOWN, Trap.UP, Trap.DOWN, Trap.UP, Trap.DOWN, Trap.FRONT, Trap.RIGHT, Trap.FRONT, Trap.RIGHT, Trap.BACK, Trap.LEFT, Trap.BACK, Trap.LEFT, Trap.DOWN });
         Sequence s2 = new Sequence("BT03", 0, new int[] { Trap.FRONT, Trap.LEFT, Trap.FRONT, Trap.LEFT, Trap.FRONT, Trap.LEFT, Trap.UP, Trap.DOWN, Trap.UP, Trap.DOWN, Trap.UP, Trap.DOWN, Trap.FRONT, Trap.RIGHT, Trap.FRONT, Trap.RIGHT, Trap.BACK, Trap.LEFT, Trap.BACK, Trap.LEFT, Trap.DOWN });
 
-        var l = new Sequence[] { s0, s1, s2 };
-
-        return l;
+        return new Sequence[] { s0, s1, s2 };
     }
 }

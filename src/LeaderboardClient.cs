@@ -101,14 +101,13 @@ public class LeaderBoardClient {
         }
         foreach (DreamLoResult e in dreamLoJson.dreamlo.leaderboard.entry){
             Debug.Log("Name: " + e.name + " Text: " + e.text + " Seconds: " + e.seconds + " Date: " + e.date + " Score: " + e.score);
-            string temp = e.text;
-            int pos = temp.IndexOf("___");
+            int pos = e.text.IndexOf("___");
             if (pos == -1){
                 Debug.Log("Bad entry: " + e.text);
                 continue;
             }
-            string playerNameClean = temp.Substring(0, pos);
-            string checkSum = temp.Substring(pos+3);
+            string playerNameClean = e.text.Substring(0, pos);
+            string checkSum = e.text.Substring(pos+3);
 
             PlayerScore score = new PlayerScore(playerNameClean.Replace("_", " "), e.name, e.seconds /100.0f);
             score.cheater = !checkSum.Equals(score.checkSum);
@@ -190,8 +189,7 @@ public class PlayerScore{
 
     public static int CurrentSeconds() {
         DateTime epochStart = new System.DateTime(1970, 1, 1, 0, 0, 0, System.DateTimeKind.Utc);
-        int currentSeconds = (int)(System.DateTime.UtcNow - epochStart).TotalSeconds;
-        return currentSeconds;
+        return (int)(System.DateTime.UtcNow - epochStart).TotalSeconds;
     }
     private static string Clean(string s) {
         s = s.Replace("/", "");

@@ -97,7 +97,7 @@ public class PortalController : MonoBehaviour {
     }
 
     private Room[] LoadRooms() {
-        Room[] rooms = {
+        return new Room[] {
             new Room(0,6,1,3,2),
             new Room(1,7,2,4,0),
             new Room(2,8,0,5,1),
@@ -108,7 +108,6 @@ public class PortalController : MonoBehaviour {
             new Room(7,4,8,1,6),
             new Room(8,5,6,2,7)
         };
-        return rooms;
     }
 
 	// Update is called once per frame

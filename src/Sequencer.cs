@@ -195,8 +195,7 @@ public class Sequencer : MonoBehaviour
     }
 
     public void SetLevel(){
-        int val = this.levelDropDown.value;
-        this.SetLevelInternal(val);
+        this.SetLevelInternal(this.levelDropDown.value);
     }
 
     public void NextLevel(){
