@@ -173,7 +173,7 @@ public class ClimbingArea : MonoBehaviour, LeaderBoardCallBack
                 routeSelector.SetBestTime(currentTime);
                 record = true;
 
-                // Also update in Dreamo the path that this user set a new record
+                // Also update in dreamlo the path that this user set a new record
                 lbc.UpdateHighScore(routeUUID, climberName, climberID, currentTime, secretKey);
             }
 
@@ -438,7 +438,7 @@ public class ClimbingArea : MonoBehaviour, LeaderBoardCallBack
         float bestTime = PlayerPrefs.GetFloat(routeUUID, -1);
         if (bestTime != -1)
         {
-            // Get the your score, which will update dreamo to have the right time
+            // Get the your score, which will update dreamlo to have the right time
             // It will then return list
             lbc.SyncHighScore(routeUUID, climberName, climberID, bestTime, publicKey, secretKey);
         }

@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Jobs 1 to 9 through the climb scene, then the rules they rest on.
+// The climb scene's jobs, then the rules they rest on.
 public class ClimbTests
 {
     // Getting Started from the first grip to the finish, as the README climbs it.

@@ -6,8 +6,8 @@ using System.Net.Sockets;
 using UnityEngine;
 using Xunit;
 
-// Jobs 10 to 12: the route list from the dreamlo replacement, a new best time sent to it, the
-// Oculus platform leaderboard; then SyncHighScore's branches and the cheater mark.
+// The leaderboard's jobs: the route list from the dreamlo replacement, a new best time sent to
+// it, the Oculus platform leaderboard; then SyncHighScore's branches and the cheater mark.
 public class LeaderboardTests : System.IDisposable, LeaderBoardCallBack
 {
     const string Uuid = "7d3c59a0-0001-4c1e-8f00-climbingwall";

@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Jobs 14 to 21 through the portal, pacer, walk and sample scenes, then the portal's wrong room
+// The jobs of the portal, pacer, walk and sample scenes, then the portal's wrong room
 // and restart, the pacer's boxes and walking's threshold.
 public class RoomTests
 {

@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Job 13 through the trap room, then each trap's death rule, the level choice and clamp, the
+// The trap room's job, then each trap's death rule, the level choice and clamp, the
 // bomb's speed and a touch that counts only when it begins.
 public class TrapTests
 {
